@@ -4,6 +4,7 @@ using Rhino.Geometry;
 using g3;
 using Jellyfish.Property;
 using System.Drawing;
+using Vector3d = Rhino.Geometry.Vector3d;
 
 namespace Jellyfish.Operation
 {

@@ -1,0 +1,3 @@
+// Namespaces that files under Operation/ and Function/ import; they hold no types.
+namespace Jellyfish.Property { }
+namespace Jellyfish.Option { }
