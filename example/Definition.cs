@@ -13,6 +13,7 @@ using Grasshopper.Kernel.Data;
 using Rhino;
 using Rhino.Display;
 using Rhino.Geometry;
+using Vector3d = Rhino.Geometry.Vector3d;
 
 namespace Jellyfish.Example
 {

@@ -145,4 +145,8 @@ namespace Grasshopper.Kernel
 
 namespace Grasshopper.Kernel.Special
 {
+    // A namespace exists in an assembly only through its types; this keeps `using Grasshopper.Kernel.Special;` valid.
+    internal static class SpecialNamespace
+    {
+    }
 }

@@ -49,6 +49,12 @@ namespace Rhino.Geometry
             return Pts.Count > 0;
         }
 
+        public bool TryGetPolyline(out Polyline polyline)
+        {
+            polyline = new Polyline(Pts);
+            return true;
+        }
+
         public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(Pts);
 
         public override bool Transform(Transform xform)
