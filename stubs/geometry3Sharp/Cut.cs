@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace g3
 {
@@ -16,7 +17,7 @@ namespace g3
             Closed = closed;
         }
 
-        public bool Closed { get; set; }
+        public bool Closed { get; private set; }
         public int VertexCount { get { return points.Count; } }
         public Vector3d GetVertex(int i) { return points[i]; }
     }
@@ -153,12 +154,13 @@ namespace g3
                 r.max = Max(Max(r.p0, r.p1), r.p2);
                 tris.Add(r);
             }
+            Tri[] ta = tris.ToArray();
             var work = new Stack<int>(Target.EdgeIndices());
             while (work.Count > 0)
             {
                 int e = work.Pop();
                 Index2i ev = Target.GetEdgeV(e);
-                double t = Crossing(tris, Target.GetVertex(ev.a), Target.GetVertex(ev.b));
+                double t = Crossing(ta, Target.GetVertex(ev.a), Target.GetVertex(ev.b));
                 EdgeSplitInfo info;
                 if (t < 0 || Target.SplitEdge(e, out info, t) != MeshResult.Ok) continue;
                 foreach (int ne in new[] { e, info.eNewBN, info.eNewCN, info.eNewDN })
@@ -167,11 +169,12 @@ namespace g3
         }
 
         // Parameter of a crossing of segment ab with the cut surface away from its ends, or -1.
-        static double Crossing(List<Tri> tris, Vector3d a, Vector3d b)
+        static double Crossing(Tri[] tris, Vector3d a, Vector3d b)
         {
             Vector3d lo = Min(a, b), hi = Max(a, b);
-            foreach (Tri r in tris)
+            for (int i = 0; i < tris.Length; i++)
             {
+                ref Tri r = ref tris[i];
                 if (r.max.x < lo.x || r.min.x > hi.x || r.max.y < lo.y || r.min.y > hi.y
                     || r.max.z < lo.z || r.min.z > hi.z) continue;
                 double da = r.n.Dot(a - r.p0), db = r.n.Dot(b - r.p0);
@@ -179,7 +182,7 @@ namespace g3
                 double t = da / (da - db);
                 if (t <= Tol || t >= 1 - Tol) continue;
                 Vector3d x = Vector3d.Lerp(a, b, t);
-                double nn = r.n.LengthSquared, eps = -1e-9 * nn;
+                double eps = -1e-9 * r.n.LengthSquared;
                 if (r.n.Dot((r.p1 - r.p0).Cross(x - r.p0)) >= eps && r.n.Dot((r.p2 - r.p1).Cross(x - r.p1)) >= eps
                     && r.n.Dot((r.p0 - r.p2).Cross(x - r.p2)) >= eps) return t;
             }
@@ -192,26 +195,54 @@ namespace g3
         public void RemoveContained() { Remove(true); }
         public void RemoveOutside() { Remove(false); }
 
+        // Tests every triangle's centroid (in parallel), then removes the chosen side.
         void Remove(bool inside)
         {
-            var cut = CutMesh.TriangleIndices().ToList();
-            foreach (int t in Target.TriangleIndices().ToList())
-                if ((Winding(CutMesh, cut, Target.GetTriCentroid(t)) > 0.5) == inside) Target.RemoveTriangle(t);
+            double[] cut = Coords(CutMesh, CutMesh.TriangleIndices());
+            AxisAlignedBox3d box = CutMesh.GetBounds();
+            int[] ts = Target.TriangleIndices().ToArray();
+            var drop = new bool[ts.Length];
+            Parallel.For(0, ts.Length, i =>
+            {
+                Vector3d c = Target.GetTriCentroid(ts[i]);
+                drop[i] = (box.Contains(c) && Winding(cut, c) > 0.5) == inside;
+            });
+            for (int i = 0; i < ts.Length; i++)
+                if (drop[i]) Target.RemoveTriangle(ts[i]);
         }
 
-        // Generalized winding number of the given triangles at p (sum of solid angles / 4 pi).
-        internal static double Winding(DMesh3 mesh, IEnumerable<int> tris, Vector3d p)
+        // Corner coordinates of the given triangles, nine numbers each.
+        internal static double[] Coords(DMesh3 mesh, IEnumerable<int> tris)
         {
-            double sum = 0;
-            Vector3d a = Vector3d.Zero, b = a, c = a;
+            var r = new List<double>();
             foreach (int t in tris)
             {
-                mesh.GetTriVertices(t, ref a, ref b, ref c);
-                a -= p;
-                b -= p;
-                c -= p;
-                double la = a.Length, lb = b.Length, lc = c.Length;
-                sum += 2 * Math.Atan2(a.Dot(b.Cross(c)), la * lb * lc + a.Dot(b) * lc + a.Dot(c) * lb + b.Dot(c) * la);
+                Index3i tv = mesh.GetTriangle(t);
+                for (int j = 0; j < 3; j++)
+                {
+                    Vector3d v = mesh.GetVertex(tv[j]);
+                    r.Add(v.x);
+                    r.Add(v.y);
+                    r.Add(v.z);
+                }
+            }
+            return r.ToArray();
+        }
+
+        // Generalized winding number of triangles (from Coords) at p: sum of solid angles / 4 pi.
+        internal static double Winding(double[] tc, Vector3d p)
+        {
+            double sum = 0;
+            for (int i = 0; i < tc.Length; i += 9)
+            {
+                double ax = tc[i] - p.x, ay = tc[i + 1] - p.y, az = tc[i + 2] - p.z;
+                double bx = tc[i + 3] - p.x, by = tc[i + 4] - p.y, bz = tc[i + 5] - p.z;
+                double cx = tc[i + 6] - p.x, cy = tc[i + 7] - p.y, cz = tc[i + 8] - p.z;
+                double la = Math.Sqrt(ax * ax + ay * ay + az * az), lb = Math.Sqrt(bx * bx + by * by + bz * bz);
+                double lc = Math.Sqrt(cx * cx + cy * cy + cz * cz);
+                double det = ax * (by * cz - bz * cy) + ay * (bz * cx - bx * cz) + az * (bx * cy - by * cx);
+                double ab = ax * bx + ay * by + az * bz, ac = ax * cx + ay * cy + az * cz, bc = bx * cx + by * cy + bz * cz;
+                sum += 2 * Math.Atan2(det, la * lb * lc + ab * lc + ac * lb + bc * la);
             }
             return sum / (4 * Math.PI);
         }

@@ -56,7 +56,8 @@ namespace g3
     {
         public enum TargetProjectionMode { NoProjection, AfterRefinement, Inline }
 
-        IProjectionTarget target;
+        protected const double CosT = 0.5;  // a collapse, flip or smoothing step may turn a triangle by at most 60 degrees
+        protected IProjectionTarget Target;
 
         protected MeshRefinerBase(DMesh3 mesh)
         {
@@ -69,9 +70,9 @@ namespace g3
         public TargetProjectionMode ProjectionMode { get; set; }
 
         public void SetExternalConstraints(MeshConstraints cons) { Constraints = cons; }
-        public void SetProjectionTarget(IProjectionTarget target) { this.target = target; }
+        public void SetProjectionTarget(IProjectionTarget target) { Target = target; }
 
-        protected bool Inline { get { return target != null && ProjectionMode == TargetProjectionMode.Inline; } }
+        protected bool Inline { get { return Target != null && ProjectionMode == TargetProjectionMode.Inline; } }
         protected bool Pinned(int v) { return Constraints != null && Constraints.Pinned.Contains(v); }
         protected bool Fixed(int e) { return Constraints != null && Constraints.IsFixed(Mesh, e); }
 
@@ -83,17 +84,38 @@ namespace g3
 
         protected void Project(int v)
         {
-            Mesh.SetVertex(v, target.Project(Mesh.GetVertex(v), v));
+            Mesh.SetVertex(v, Target.Project(Mesh.GetVertex(v), v));
         }
 
         // AfterRefinement: every vertex that may move goes onto the target.
         protected void ProjectAll()
         {
-            if (target == null || ProjectionMode != TargetProjectionMode.AfterRefinement)
+            if (Target == null || ProjectionMode != TargetProjectionMode.AfterRefinement)
                 return;
             foreach (int v in new List<int>(Mesh.VertexIndices()))
                 if (!Pinned(v))
                     Project(v);
+        }
+
+        // True if moving v to p turns a triangle around v (ignoring those holding skip) by more than
+        // 60 degrees or makes it degenerate.
+        protected bool Folds(int v, int skip, Vector3d p)
+        {
+            foreach (int t in Mesh.VtxTrianglesItr(v))
+            {
+                Index3i tv = Mesh.GetTriangle(t);
+                if (tv.a == skip || tv.b == skip || tv.c == skip)
+                    continue;
+                Vector3d p0 = Mesh.GetVertex(tv.a), p1 = Mesh.GetVertex(tv.b), p2 = Mesh.GetVertex(tv.c);
+                Vector3d n0 = (p1 - p0).Cross(p2 - p0);
+                if (tv.a == v) p0 = p; else if (tv.b == v) p1 = p; else p2 = p;
+                Vector3d n1 = (p1 - p0).Cross(p2 - p0);
+                double l1 = n1.Length;
+                if (l1 <= 1e-6 * (p0.DistanceSquared(p1) + p1.DistanceSquared(p2) + p2.DistanceSquared(p0))
+                    || n0.Dot(n1) < CosT * n0.Length * l1)
+                    return true;
+            }
+            return false;
         }
 
         // Collapses edge e if allowed: not fixed, manifold result, every new edge at most maxLen and,
@@ -119,7 +141,7 @@ namespace g3
             {
                 p = 0.5 * (p + Mesh.GetVertex(rem));
                 if (Inline)
-                    p = target.Project(p, keep);
+                    p = Target.Project(p, keep);
             }
 
             // Link condition: the ends share only the edge's opposite vertices.
@@ -134,27 +156,11 @@ namespace g3
                 return -1;
 
             foreach (int v in new[] { a, b })
-            {
                 foreach (int n in Mesh.VtxVerticesItr(v))
                     if (n != a && n != b && p.Distance(Mesh.GetVertex(n)) > maxLen)
                         return -1;
-                if (!checkFold)
-                    continue;
-                foreach (int t in Mesh.VtxTrianglesItr(v))
-                {
-                    Index3i tv = Mesh.GetTriangle(t);
-                    if ((tv.a == a || tv.b == a || tv.c == a) && (tv.a == b || tv.b == b || tv.c == b))
-                        continue;
-                    Vector3d p0 = Mesh.GetVertex(tv.a), p1 = Mesh.GetVertex(tv.b), p2 = Mesh.GetVertex(tv.c);
-                    Vector3d n0 = (p1 - p0).Cross(p2 - p0);
-                    if (tv.a == v) p0 = p; else if (tv.b == v) p1 = p; else p2 = p;
-                    Vector3d n1 = (p1 - p0).Cross(p2 - p0);
-                    double l1 = n1.Length;
-                    if (l1 <= 1e-6 * (p0.DistanceSquared(p1) + p1.DistanceSquared(p2) + p2.DistanceSquared(p0))
-                        || n0.Dot(n1) < 0.05 * n0.Length * l1)
-                        return -1;
-                }
-            }
+            if (checkFold && (Folds(a, b, p) || Folds(b, a, p)))
+                return -1;
             EdgeCollapseInfo info;
             if (Mesh.CollapseEdge(keep, rem, out info) != MeshResult.Ok)
                 return -1;
@@ -194,8 +200,6 @@ namespace g3
                     if (kept < 0)
                         continue;
                     any = true;
-                    if (Inline && !Pinned(kept))
-                        Project(kept);
                     foreach (int e in Mesh.VtxEdgesItr(kept))
                         queue.Add((Len(e), e));
                 }
@@ -263,7 +267,7 @@ namespace g3
                 b = t[(k + 2) % 3];
                 d = c == ov.a ? ov.b : ov.a;
                 Vector3d nOld = Normal(a, b, c) + Normal(b, a, d), m0 = Normal(a, d, c), m1 = Normal(b, c, d);
-                if (m0.Dot(m1) <= 0 || m0.Dot(nOld) <= 0 || m1.Dot(nOld) <= 0)
+                if (m0.Dot(m1) <= CosT || m0.Dot(nOld) <= CosT * nOld.Length || m1.Dot(nOld) <= CosT * nOld.Length)
                     return;
             }
             EdgeFlipInfo flip;
@@ -279,10 +283,9 @@ namespace g3
         // Each free interior vertex moves toward its neighbours' centroid within its tangent plane.
         void Smooth()
         {
-            var moved = new List<KeyValuePair<int, Vector3d>>();
             foreach (int v in Mesh.VertexIndices())
             {
-                if (Pinned(v) || Mesh.IsBoundaryVertex(v))
+                if (Pinned(v) || Mesh.IsBoundaryVertex(v) || Mesh.GetVtxEdgeCount(v) == 0)
                     continue;
                 Vector3d p = Mesh.GetVertex(v), c = Vector3d.Zero, n = Vector3d.Zero;
                 int count = 0;
@@ -293,18 +296,13 @@ namespace g3
                 }
                 foreach (int t in Mesh.VtxTrianglesItr(v))
                     n += Mesh.GetTriArea(t) * Mesh.GetTriNormal(t);
-                if (count == 0)
-                    continue;
                 n = n.Normalized;
                 Vector3d delta = c / count - p;
-                delta -= n * delta.Dot(n);
-                moved.Add(new KeyValuePair<int, Vector3d>(v, p + SmoothSpeedT * delta));
-            }
-            foreach (var kv in moved)
-            {
-                Mesh.SetVertex(kv.Key, kv.Value);
+                p += SmoothSpeedT * (delta - n * delta.Dot(n));
                 if (Inline)
-                    Project(kv.Key);
+                    p = Target.Project(p, v);
+                if (!PreventNormalFlips || !Folds(v, -1, p))
+                    Mesh.SetVertex(v, p);
             }
         }
     }

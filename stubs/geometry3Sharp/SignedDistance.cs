@@ -39,7 +39,7 @@ namespace g3
 
         DMesh3 mesh;
         DMeshAABBTree3 spatial;
-        Vector3d[] tv;   // three vertices per live triangle
+        double[] tv;     // live triangles (TriGeometry layout)
 
         public MeshSignedDistanceGrid(DMesh3 mesh, double cellSize, DMeshAABBTree3 spatial = null)
         {
@@ -62,14 +62,7 @@ namespace g3
             int nk = (int)Math.Ceiling((hi.z - o.z) / h) + 1;
             Grid = new DenseGrid3f(ni, nj, nk, float.MaxValue);
 
-            List<Vector3d> v = new List<Vector3d>();
-            Vector3d a = Vector3d.Zero, c = Vector3d.Zero, d = Vector3d.Zero;
-            foreach (int t in mesh.TriangleIndices())
-            {
-                mesh.GetTriVertices(t, ref a, ref c, ref d);
-                v.Add(a); v.Add(c); v.Add(d);
-            }
-            tv = v.ToArray();
+            tv = TriGeometry.Snapshot(mesh, new List<int>(mesh.TriangleIndices()));
 
             if (ComputeMode == ComputeModes.FullGrid)
                 ComputeFull(o, h);
@@ -88,15 +81,15 @@ namespace g3
         // Exact distances within the band around each triangle (squared, then rooted); others stay MaxValue.
         void ComputeBand(Vector3d o, double h)
         {
-            int nt = tv.Length / 3, band = ExactBandWidth + 1;
+            int nt = tv.Length / 9, band = ExactBandWidth + 1;
             int[] box = new int[6 * nt];   // cell ranges i0,j0,k0,i1,j1,k1 per triangle
             int[] n = { Grid.ni, Grid.nj, Grid.nk };
             for (int t = 0; t < nt; t++)
             {
                 for (int ax = 0; ax < 3; ax++)
                 {
-                    double mn = MathUtil.Min(tv[3 * t][ax], tv[3 * t + 1][ax], tv[3 * t + 2][ax]);
-                    double mx = MathUtil.Max(tv[3 * t][ax], tv[3 * t + 1][ax], tv[3 * t + 2][ax]);
+                    double mn = MathUtil.Min(tv[9 * t + ax], tv[9 * t + 3 + ax], tv[9 * t + 6 + ax]);
+                    double mx = MathUtil.Max(tv[9 * t + ax], tv[9 * t + 3 + ax], tv[9 * t + 6 + ax]);
                     box[6 * t + ax] = MathUtil.Clamp((int)Math.Floor((mn - o[ax]) / h) - band, 0, n[ax] - 1);
                     box[6 * t + 3 + ax] = MathUtil.Clamp((int)Math.Ceiling((mx - o[ax]) / h) + band, 0, n[ax] - 1);
                 }
@@ -109,13 +102,12 @@ namespace g3
                 {
                     if (k < box[6 * t + 2] || k > box[6 * t + 5])
                         continue;
-                    Vector3d p0 = tv[3 * t], p1 = tv[3 * t + 1], p2 = tv[3 * t + 2];
+                    double z = o.z + k * h, u, v;
                     for (int j = box[6 * t + 1]; j <= box[6 * t + 4]; j++)
                     {
                         for (int i = box[6 * t]; i <= box[6 * t + 3]; i++)
                         {
-                            Vector3d p = new Vector3d(o.x + i * h, o.y + j * h, o.z + k * h);
-                            float dd = (float)p.DistanceSquared(TriGeometry.Closest(p, p0, p1, p2));
+                            float dd = (float)TriGeometry.DistSq(tv, 9 * t, o.x + i * h, o.y + j * h, z, out u, out v);
                             int idx = i + ni * (j + nj * k);
                             if (dd < g[idx])
                                 g[idx] = dd;
@@ -130,7 +122,7 @@ namespace g3
             });
         }
 
-        // Exact distance at every cell from the AABB tree; along a row the previous distance + h bounds the search.
+        // Exact distance at every cell from the AABB tree; along a row the previous cell's nearest triangle bounds the search.
         void ComputeFull(Vector3d o, double h)
         {
             DMeshAABBTree3 tree = spatial;
@@ -145,15 +137,15 @@ namespace g3
             {
                 for (int j = 0; j < nj; j++)
                 {
-                    double prev = -1;
+                    int prev = -1;
                     for (int i = 0; i < ni; i++)
                     {
                         Vector3d p = new Vector3d(o.x + i * h, o.y + j * h, o.z + k * h);
-                        double d2 = prev < 0 ? double.MaxValue : (prev + h) * (prev + h) * 1.0001 + 1e-30;
-                        if (tree.Nearest(p, ref d2) == DMesh3.InvalidID)
-                            continue;
-                        prev = Math.Sqrt(d2);
-                        g[i + ni * (j + nj * k)] = (float)prev;
+                        double d2 = prev < 0 ? double.MaxValue : tree.DistSq(prev, p);
+                        int t = tree.Nearest(p, ref d2);
+                        if (t >= 0)
+                            prev = t;
+                        g[i + ni * (j + nj * k)] = (float)Math.Sqrt(d2);
                     }
                 }
             });
@@ -164,9 +156,9 @@ namespace g3
         {
             int ni = Grid.ni, nj = Grid.nj, nk = Grid.nk;
             byte[] flip = new byte[ni * nj * nk];
-            for (int t = 0; t < tv.Length; t += 3)
+            for (int t = 0; t < tv.Length; t += 9)
             {
-                Vector3d p0 = tv[t], p1 = tv[t + 1], p2 = tv[t + 2];
+                Vector3d p0 = TriGeometry.Vertex(tv, t), p1 = TriGeometry.Vertex(tv, t + 3), p2 = TriGeometry.Vertex(tv, t + 6);
                 // one extra row on each side; the exact test decides
                 int j0 = Math.Max(0, (int)Math.Floor((MathUtil.Min(p0.y, p1.y, p2.y) - o.y) / h) - 1);
                 int j1 = Math.Min(nj - 1, (int)Math.Ceiling((MathUtil.Max(p0.y, p1.y, p2.y) - o.y) / h) + 1);

@@ -9,68 +9,132 @@ namespace g3
     {
         public static Vector3d NearestPointOnTri(DMesh3 mesh, int tID, Vector3d p)
         {
-            Vector3d a = Vector3d.Zero, b = Vector3d.Zero, c = Vector3d.Zero;
-            mesh.GetTriVertices(tID, ref a, ref b, ref c);
-            return TriGeometry.Closest(p, a, b, c);
+            double[] t = TriGeometry.Snapshot(mesh, new[] { tID });
+            double u, v;
+            TriGeometry.DistSq(t, 0, p.x, p.y, p.z, out u, out v);
+            return TriGeometry.Vertex(t, 0) + u * (TriGeometry.Vertex(t, 3) - TriGeometry.Vertex(t, 0)) + v * (TriGeometry.Vertex(t, 6) - TriGeometry.Vertex(t, 0));
         }
     }
 
+    // Triangles as flat arrays: nine coordinates (three vertices) per triangle.
     internal static class TriGeometry
     {
-        // Closest point of triangle abc to p, by the Voronoi region of p.
-        public static Vector3d Closest(Vector3d p, Vector3d a, Vector3d b, Vector3d c)
+        public static double[] Snapshot(DMesh3 mesh, IList<int> ids)
         {
-            Vector3d ab = b - a, ac = c - a, ap = p - a;
-            double abab = ab.Dot(ab), acac = ac.Dot(ac), abac = ab.Dot(ac);
-            double area2 = abab * acac - abac * abac;
-            if (area2 <= 1e-14 * abab * acac)
+            double[] t = new double[9 * ids.Count];
+            Vector3d a = Vector3d.Zero, b = Vector3d.Zero, c = Vector3d.Zero;
+            for (int i = 0; i < ids.Count; i++)
             {
-                // degenerate: nearest of the three edges
-                Vector3d q0 = OnSegment(p, a, b), q1 = OnSegment(p, b, c), q2 = OnSegment(p, c, a);
-                double d0 = p.DistanceSquared(q0), d1 = p.DistanceSquared(q1), d2 = p.DistanceSquared(q2);
-                return d0 <= d1 && d0 <= d2 ? q0 : (d1 <= d2 ? q1 : q2);
+                mesh.GetTriVertices(ids[i], ref a, ref b, ref c);
+                for (int k = 0; k < 3; k++)
+                {
+                    t[9 * i + k] = a[k]; t[9 * i + 3 + k] = b[k]; t[9 * i + 6 + k] = c[k];
+                }
             }
-            double d1a = ab.Dot(ap), d2a = ac.Dot(ap);
-            if (d1a <= 0 && d2a <= 0)
-                return a;
-            Vector3d bp = p - b;
-            double d3 = ab.Dot(bp), d4 = ac.Dot(bp);
-            if (d3 >= 0 && d4 <= d3)
-                return b;
-            double vc = d1a * d4 - d3 * d2a;
-            if (vc <= 0 && d1a >= 0 && d3 <= 0)
-                return a + (d1a / (d1a - d3)) * ab;
-            Vector3d cp = p - c;
-            double d5 = ab.Dot(cp), d6 = ac.Dot(cp);
-            if (d6 >= 0 && d5 <= d6)
-                return c;
-            double vb = d5 * d2a - d1a * d6;
-            if (vb <= 0 && d2a >= 0 && d6 <= 0)
-                return a + (d2a / (d2a - d6)) * ac;
-            double va = d3 * d6 - d5 * d4;
-            if (va <= 0 && d4 - d3 >= 0 && d5 - d6 >= 0)
-                return b + ((d4 - d3) / ((d4 - d3) + (d5 - d6))) * (c - b);
-            double s = 1.0 / (va + vb + vc);
-            return a + (vb * s) * ab + (vc * s) * ac;
+            return t;
         }
 
-        static Vector3d OnSegment(Vector3d p, Vector3d a, Vector3d b)
+        public static Vector3d Vertex(double[] t, int o)
         {
-            Vector3d d = b - a;
-            double l = d.LengthSquared;
-            return l > 0 ? a + MathUtil.Clamp((p - a).Dot(d) / l, 0, 1) * d : a;
+            return new Vector3d(t[o], t[o + 1], t[o + 2]);
+        }
+
+        // Squared distance from p to the triangle at t[o]; closest point = a + u (b - a) + v (c - a),
+        // found by the Voronoi region of p.
+        public static double DistSq(double[] t, int o, double px, double py, double pz, out double u, out double v)
+        {
+            double ax = t[o], ay = t[o + 1], az = t[o + 2];
+            double abx = t[o + 3] - ax, aby = t[o + 4] - ay, abz = t[o + 5] - az;
+            double acx = t[o + 6] - ax, acy = t[o + 7] - ay, acz = t[o + 8] - az;
+            double apx = px - ax, apy = py - ay, apz = pz - az;
+            double abab = abx * abx + aby * aby + abz * abz, acac = acx * acx + acy * acy + acz * acz;
+            double abac = abx * acx + aby * acy + abz * acz;
+            double d1 = abx * apx + aby * apy + abz * apz, d2 = acx * apx + acy * apy + acz * apz;
+            if (abab * acac - abac * abac > 1e-14 * abab * acac)
+            {
+                Regions(d1, d2, abab, acac, abac, out u, out v);
+            }
+            else
+            {
+                // degenerate: nearest of the three edges
+                double best = double.MaxValue, bcbc = abab - 2 * abac + acac;
+                u = v = 0;
+                for (int e = 0; e < 3; e++)
+                {
+                    double tu = e == 0 ? Frac(d1, abab) : (e == 1 ? 0 : 1 - Frac(d2 - d1 - abac + abab, bcbc));
+                    double tv = e == 0 ? 0 : (e == 1 ? Frac(d2, acac) : 1 - tu);
+                    double ex = apx - tu * abx - tv * acx, ey = apy - tu * aby - tv * acy, ez = apz - tu * abz - tv * acz;
+                    double dd = ex * ex + ey * ey + ez * ez;
+                    if (dd < best)
+                    {
+                        best = dd; u = tu; v = tv;
+                    }
+                }
+            }
+            double qx = apx - u * abx - v * acx, qy = apy - u * aby - v * acy, qz = apz - u * abz - v * acz;
+            return qx * qx + qy * qy + qz * qz;
+        }
+
+        static double Frac(double n, double d)
+        {
+            return d > 0 ? MathUtil.Clamp(n / d, 0, 1) : 0;
+        }
+
+        // d1 = ab.ap, d2 = ac.ap; the dot products with bp and cp follow from them.
+        static void Regions(double d1, double d2, double abab, double acac, double abac, out double u, out double v)
+        {
+            u = v = 0;
+            if (d1 <= 0 && d2 <= 0)
+                return;
+            double d3 = d1 - abab, d4 = d2 - abac;
+            if (d3 >= 0 && d4 <= d3)
+            {
+                u = 1;
+                return;
+            }
+            double vc = d1 * d4 - d3 * d2;
+            if (vc <= 0 && d1 >= 0 && d3 <= 0)
+            {
+                u = d1 / (d1 - d3);
+                return;
+            }
+            double d5 = d1 - abac, d6 = d2 - acac;
+            if (d6 >= 0 && d5 <= d6)
+            {
+                v = 1;
+                return;
+            }
+            double vb = d5 * d2 - d1 * d6;
+            if (vb <= 0 && d2 >= 0 && d6 <= 0)
+            {
+                v = d2 / (d2 - d6);
+                return;
+            }
+            double va = d3 * d6 - d5 * d4;
+            if (va <= 0 && d4 - d3 >= 0 && d5 - d6 >= 0)
+            {
+                v = (d4 - d3) / ((d4 - d3) + (d5 - d6));
+                u = 1 - v;
+                return;
+            }
+            double s = 1 / (va + vb + vc);
+            u = vb * s;
+            v = vc * s;
         }
     }
 
     public class DMeshAABBTree3
     {
-        const int LeafSize = 6;
+        const int LeafSize = 8;
         DMesh3 mesh;
         int[] triID;          // triangle ids in leaf order
-        Vector3d[] tv;        // three vertices per entry of triID
-        Vector3d[] boxMin, boxMax;
+        double[] tv;          // their vertices (TriGeometry layout)
+        double[] plane;       // unit normal and offset per entry: plane distance bounds the triangle distance
+        double[] box;         // oriented box per node: centre, three unit axes, three half extents
         int[] first, count;   // count 0: inner node, first = left child (right = left + 1)
         int nodes;
+        [ThreadStatic] static int[] stack; public static long NodeVisits, TriTests;
+        [ThreadStatic] static double[] stackDist;
 
         public DMeshAABBTree3(DMesh3 mesh, bool autoBuild = false)
         {
@@ -85,53 +149,83 @@ namespace g3
         {
             List<int> ids = new List<int>(mesh.TriangleIndices());
             int n = ids.Count;
-            triID = new int[n];
-            tv = new Vector3d[3 * n];
-            Vector3d[] cen = new Vector3d[n];
+            double[] t = TriGeometry.Snapshot(mesh, ids);
+            double[] cen = new double[3 * n];
             int[] order = new int[n];
-            Vector3d a = Vector3d.Zero, b = Vector3d.Zero, c = Vector3d.Zero;
             for (int i = 0; i < n; i++)
             {
-                mesh.GetTriVertices(ids[i], ref a, ref b, ref c);
-                tv[3 * i] = a; tv[3 * i + 1] = b; tv[3 * i + 2] = c;
-                cen[i] = (a + b + c) / 3;
+                for (int k = 0; k < 3; k++)
+                    cen[3 * i + k] = (t[9 * i + k] + t[9 * i + 3 + k] + t[9 * i + 6 + k]) / 3;
                 order[i] = i;
             }
             int cap = Math.Max(1, 2 * n);
-            boxMin = new Vector3d[cap]; boxMax = new Vector3d[cap];
-            first = new int[cap]; count = new int[cap];
+            box = new double[15 * cap];
+            first = new int[cap];
+            count = new int[cap];
             nodes = 1;
+            tv = t;
             Split(0, order, cen, new double[n], 0, n);
-            // put triangles in leaf order
-            Vector3d[] sorted = new Vector3d[3 * n];
+            // store triangles in leaf order
+            triID = new int[n];
+            tv = new double[9 * n];
+            plane = new double[4 * n];
             for (int i = 0; i < n; i++)
             {
                 triID[i] = ids[order[i]];
-                for (int k = 0; k < 3; k++)
-                    sorted[3 * i + k] = tv[3 * order[i] + k];
+                Array.Copy(t, 9 * order[i], tv, 9 * i, 9);
+                Vector3d a = TriGeometry.Vertex(tv, 9 * i);
+                Vector3d nrm = (TriGeometry.Vertex(tv, 9 * i + 3) - a).Cross(TriGeometry.Vertex(tv, 9 * i + 6) - a).Normalized;
+                plane[4 * i] = nrm.x; plane[4 * i + 1] = nrm.y; plane[4 * i + 2] = nrm.z;
+                plane[4 * i + 3] = nrm.Dot(a);
             }
-            tv = sorted;
         }
 
-        void Split(int node, int[] order, Vector3d[] cen, double[] key, int s, int e)
+        void Split(int node, int[] order, double[] cen, double[] key, int s, int e)
         {
-            AxisAlignedBox3d box = AxisAlignedBox3d.Empty, cbox = AxisAlignedBox3d.Empty;
+            // box axes: the mean normal and two perpendiculars (tight around flat patches), else world axes
+            AxisAlignedBox3d cbox = AxisAlignedBox3d.Empty;
+            Vector3d nrm = Vector3d.Zero;
+            for (int i = s; i < e; i++)
+            {
+                Vector3d a = TriGeometry.Vertex(tv, 9 * order[i]);
+                nrm += (TriGeometry.Vertex(tv, 9 * order[i] + 3) - a).Cross(TriGeometry.Vertex(tv, 9 * order[i] + 6) - a);
+                cbox.Contain(TriGeometry.Vertex(cen, 3 * order[i]));
+            }
+            Vector3d[] ax = { Vector3d.AxisX, Vector3d.AxisY, Vector3d.AxisZ };
+            if (nrm.Normalize(0) > 0)
+            {
+                ax[2] = nrm;
+                ax[0] = nrm.Cross(Math.Abs(nrm.x) < 0.6 ? Vector3d.AxisX : Vector3d.AxisY).Normalized;
+                ax[1] = nrm.Cross(ax[0]);
+            }
+            AxisAlignedBox3d bx = AxisAlignedBox3d.Empty;
             for (int i = s; i < e; i++)
             {
                 for (int k = 0; k < 3; k++)
-                    box.Contain(tv[3 * order[i] + k]);
-                cbox.Contain(cen[order[i]]);
+                {
+                    Vector3d v = TriGeometry.Vertex(tv, 9 * order[i] + 3 * k);
+                    bx.Contain(new Vector3d(v.Dot(ax[0]), v.Dot(ax[1]), v.Dot(ax[2])));
+                }
             }
-            boxMin[node] = box.Min; boxMax[node] = box.Max;
+            Vector3d c = bx.Center;
+            c = c.x * ax[0] + c.y * ax[1] + c.z * ax[2];
+            for (int k = 0; k < 3; k++)
+            {
+                box[15 * node + k] = c[k];
+                box[15 * node + 12 + k] = 0.5 * (bx.Max[k] - bx.Min[k]);
+                for (int q = 0; q < 3; q++)
+                    box[15 * node + 3 + 3 * k + q] = ax[k][q];
+            }
             if (e - s <= LeafSize)
             {
-                first[node] = s; count[node] = e - s;
+                first[node] = s;
+                count[node] = e - s;
                 return;
             }
             Vector3d d = cbox.Diagonal;
             int axis = d.x >= d.y && d.x >= d.z ? 0 : (d.y >= d.z ? 1 : 2);
             for (int i = s; i < e; i++)
-                key[i] = cen[order[i]][axis];
+                key[i] = cen[3 * order[i] + axis];
             Array.Sort(key, order, s, e - s);
             int left = nodes;
             nodes += 2;
@@ -141,60 +235,94 @@ namespace g3
             Split(left + 1, order, cen, key, m, e);
         }
 
-        double BoxDistSq(int node, Vector3d p)
+        double BoxDistSq(int node, double x, double y, double z)
         {
-            Vector3d lo = boxMin[node], hi = boxMax[node];
-            double dx = Math.Max(0, Math.Max(lo.x - p.x, p.x - hi.x));
-            double dy = Math.Max(0, Math.Max(lo.y - p.y, p.y - hi.y));
-            double dz = Math.Max(0, Math.Max(lo.z - p.z, p.z - hi.z));
-            return dx * dx + dy * dy + dz * dz;
+            double[] bx = box;
+            int o = 15 * node;
+            double dx = x - bx[o], dy = y - bx[o + 1], dz = z - bx[o + 2], d = 0;
+            double t0 = dx * bx[o + 3] + dy * bx[o + 4] + dz * bx[o + 5];
+            double t1 = dx * bx[o + 6] + dy * bx[o + 7] + dz * bx[o + 8];
+            double t2 = dx * bx[o + 9] + dy * bx[o + 10] + dz * bx[o + 11];
+            t0 = (t0 < 0 ? -t0 : t0) - bx[o + 12];
+            t1 = (t1 < 0 ? -t1 : t1) - bx[o + 13];
+            t2 = (t2 < 0 ? -t2 : t2) - bx[o + 14];
+            if (t0 > 0)
+                d += t0 * t0;
+            if (t1 > 0)
+                d += t1 * t1;
+            if (t2 > 0)
+                d += t2 * t2;
+            return d;
         }
 
         public int FindNearestTriangle(Vector3d p, double fMaxDist = double.MaxValue)
         {
             double d2 = fMaxDist < double.MaxValue ? fMaxDist * fMaxDist : double.MaxValue;
-            return Nearest(p, ref d2);
+            int i = Nearest(p, ref d2);
+            return i < 0 ? DMesh3.InvalidID : triID[i];
         }
 
-        // Branch and bound: nearest triangle closer than sqrt(distSq); distSq becomes its squared distance.
+        // Squared distance from p to the triangle at leaf position i.
+        internal double DistSq(int i, Vector3d p)
+        {
+            double u, v;
+            return TriGeometry.DistSq(tv, 9 * i, p.x, p.y, p.z, out u, out v);
+        }
+
+        // Branch and bound: leaf position of the nearest triangle closer than sqrt(distSq), else -1;
+        // distSq becomes its squared distance.
         internal int Nearest(Vector3d p, ref double distSq)
         {
             if (tv.Length == 0)
-                return DMesh3.InvalidID;
-            int best = DMesh3.InvalidID;
-            int[] stack = new int[128];
-            int top = 0;
-            stack[top++] = 0;
+                return -1;
+            if (stack == null)
+            {
+                stack = new int[128];
+                stackDist = new double[128];
+            }
+            int[] sn = stack;
+            double[] sd = stackDist;
+            int best = -1, top = 1;
+            double x = p.x, y = p.y, z = p.z;
+            sn[0] = 0;
+            sd[0] = 0;
             while (top > 0)
             {
-                int node = stack[--top];
-                if (BoxDistSq(node, p) >= distSq)
+                int node = sn[--top]; NodeVisits++;
+                if (sd[top] >= distSq)
                     continue;
                 if (count[node] > 0)
                 {
                     for (int i = first[node], e = i + count[node]; i < e; i++)
                     {
-                        double d = p.DistanceSquared(TriGeometry.Closest(p, tv[3 * i], tv[3 * i + 1], tv[3 * i + 2]));
+                        double pd = plane[4 * i] * x + plane[4 * i + 1] * y + plane[4 * i + 2] * z - plane[4 * i + 3];
+                        if (pd * pd >= distSq)
+                            continue;
+                        double u, v;
+                        TriTests++; double d = TriGeometry.DistSq(tv, 9 * i, x, y, z, out u, out v);
                         if (d < distSq)
                         {
                             distSq = d;
-                            best = triID[i];
+                            best = i;
                         }
                     }
                     continue;
                 }
-                int l = first[node];
-                double dl = BoxDistSq(l, p), dr = BoxDistSq(l + 1, p);
-                // nearer child goes on top
-                if (dl <= dr)
+                // push the farther child first, so the nearer is searched first
+                int l = first[node], r = l + 1;
+                double dl = BoxDistSq(l, x, y, z), dr = BoxDistSq(r, x, y, z);
+                if (dl > dr)
                 {
-                    if (dr < distSq) stack[top++] = l + 1;
-                    if (dl < distSq) stack[top++] = l;
+                    int tn = l; l = r; r = tn;
+                    double td = dl; dl = dr; dr = td;
                 }
-                else
+                if (dr < distSq)
                 {
-                    if (dl < distSq) stack[top++] = l;
-                    if (dr < distSq) stack[top++] = l + 1;
+                    sn[top] = r; sd[top++] = dr;
+                }
+                if (dl < distSq)
+                {
+                    sn[top] = l; sd[top++] = dl;
                 }
             }
             return best;
@@ -204,9 +332,9 @@ namespace g3
         public double WindingNumber(Vector3d p)
         {
             double sum = 0;
-            for (int i = 0; i < tv.Length; i += 3)
+            for (int i = 0; i < tv.Length; i += 9)
             {
-                Vector3d a = tv[i] - p, b = tv[i + 1] - p, c = tv[i + 2] - p;
+                Vector3d a = TriGeometry.Vertex(tv, i) - p, b = TriGeometry.Vertex(tv, i + 3) - p, c = TriGeometry.Vertex(tv, i + 6) - p;
                 double la = a.Length, lb = b.Length, lc = c.Length;
                 double num = a.Dot(b.Cross(c));
                 double den = la * lb * lc + a.Dot(b) * lc + a.Dot(c) * lb + b.Dot(c) * la;
