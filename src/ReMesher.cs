@@ -75,8 +75,8 @@ namespace Jellyfish
                 }
                 if (proj)
                 {
-                    // Auto builds its spatial tree from the working mesh itself, so the target
-                    // moves with the edits rather than staying a fixed snapshot.
+                    // Auto builds its spatial tree on a copy of the working mesh, so vertices are
+                    // projected back onto the input surface while the mesh changes.
                     ms3.SetProjectionTarget(MeshProjectionTarget.Auto(mesh));
                     if (inline)
                     {

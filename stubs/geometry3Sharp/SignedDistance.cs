@@ -53,7 +53,7 @@ namespace g3
             // grid: mesh bounds grown by ExpandBounds and a few cells, samples at origin + h * (i, j, k)
             double h = CellSize;
             AxisAlignedBox3d b = mesh.GetBounds();
-            Vector3d pad = ExpandBounds + (ExactBandWidth + 2) * h * Vector3d.One;
+            Vector3d pad = ExpandBounds + (ExactBandWidth + 2.5) * h * Vector3d.One;
             Vector3d lo = b.Min - pad, hi = b.Max + pad;
             GridOrigin = new Vector3f(lo.x, lo.y, lo.z);
             Vector3d o = GridOrigin;

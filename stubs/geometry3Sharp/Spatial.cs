@@ -12,7 +12,8 @@ namespace g3
             double[] t = TriGeometry.Snapshot(mesh, new[] { tID });
             double u, v;
             TriGeometry.DistSq(t, 0, p.x, p.y, p.z, out u, out v);
-            return TriGeometry.Vertex(t, 0) + u * (TriGeometry.Vertex(t, 3) - TriGeometry.Vertex(t, 0)) + v * (TriGeometry.Vertex(t, 6) - TriGeometry.Vertex(t, 0));
+            Vector3d a = TriGeometry.Vertex(t, 0);
+            return a + u * (TriGeometry.Vertex(t, 3) - a) + v * (TriGeometry.Vertex(t, 6) - a);
         }
     }
 
@@ -133,7 +134,7 @@ namespace g3
         double[] box;         // oriented box per node: centre, three unit axes, three half extents
         int[] first, count;   // count 0: inner node, first = left child (right = left + 1)
         int nodes;
-        [ThreadStatic] static int[] stack; public static long NodeVisits, TriTests;
+        [ThreadStatic] static int[] stack;
         [ThreadStatic] static double[] stackDist;
 
         public DMeshAABBTree3(DMesh3 mesh, bool autoBuild = false)
@@ -288,7 +289,7 @@ namespace g3
             sd[0] = 0;
             while (top > 0)
             {
-                int node = sn[--top]; NodeVisits++;
+                int node = sn[--top];
                 if (sd[top] >= distSq)
                     continue;
                 if (count[node] > 0)
@@ -299,7 +300,7 @@ namespace g3
                         if (pd * pd >= distSq)
                             continue;
                         double u, v;
-                        TriTests++; double d = TriGeometry.DistSq(tv, 9 * i, x, y, z, out u, out v);
+                        double d = TriGeometry.DistSq(tv, 9 * i, x, y, z, out u, out v);
                         if (d < distSq)
                         {
                             distSq = d;
