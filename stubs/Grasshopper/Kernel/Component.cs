@@ -147,6 +147,16 @@ namespace Grasshopper.Kernel
             }
         }
 
+        private static int Register(List<IGH_Param> parameters, IGH_Param parameter, string name, string nickname, string description, GH_ParamAccess access)
+        {
+            parameter.Name = name;
+            parameter.NickName = nickname;
+            parameter.Description = description;
+            parameter.Access = access;
+            parameters.Add(parameter);
+            return parameters.Count - 1;
+        }
+
         public class GH_InputParamManager
         {
             private readonly GH_Component owner;
@@ -155,12 +165,7 @@ namespace Grasshopper.Kernel
 
             public int AddParameter(IGH_Param parameter, string name, string nickname, string description, GH_ParamAccess access)
             {
-                parameter.Name = name;
-                parameter.NickName = nickname;
-                parameter.Description = description;
-                parameter.Access = access;
-                owner.Params.Input.Add(parameter);
-                return owner.Params.Input.Count - 1;
+                return Register(owner.Params.Input, parameter, name, nickname, description, access);
             }
 
             private int Add<T>(string name, string nickname, string description, GH_ParamAccess access, object[] defaults) where T : class, IGH_Goo
@@ -201,12 +206,7 @@ namespace Grasshopper.Kernel
 
             public int AddParameter(IGH_Param parameter, string name, string nickname, string description, GH_ParamAccess access)
             {
-                parameter.Name = name;
-                parameter.NickName = nickname;
-                parameter.Description = description;
-                parameter.Access = access;
-                owner.Params.Output.Add(parameter);
-                return owner.Params.Output.Count - 1;
+                return Register(owner.Params.Output, parameter, name, nickname, description, access);
             }
 
             private int Add<T>(string name, string nickname, string description, GH_ParamAccess access) where T : class, IGH_Goo
