@@ -14,7 +14,7 @@ namespace Jellyfish
         private const double mul = 2.0 / 3.0;
         /// <summary>
         /// With an empty BSet the value is A unchanged. Otherwise the BSet values are first merged
-        /// by the smooth union fold, and that single value is then blended with A.
+        /// by the smooth union fold, and that single value is then subtracted from A.
         /// </summary>
         public double Value(ref Vector3d pt)
         {
@@ -29,7 +29,7 @@ namespace Jellyfish
                 valB = mul * (valB + valTemp - Math.Sqrt(valB * valB + valTemp * valTemp - valB * valTemp));
             }
 
-            return mul * (valA + valB + Math.Sqrt(valA * valA + valB * valB - valA * valB));
+            return mul * (valA - valB + Math.Sqrt(valA * valA + valB * valB + valA * valB));
         }
 
         /// <summary>
