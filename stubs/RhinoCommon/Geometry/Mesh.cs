@@ -33,7 +33,8 @@ namespace Rhino.Geometry
         internal List<MeshFace> F = new List<MeshFace>();
         internal List<Point3f> N = new List<Point3f>(); // vertex normals, kept as float triples
         // Closest-point cache, one array so parallel readers see it whole: per triangle a, b, c, box min,
-        // box max, face index (16 doubles).
+        // box max, face index, then the vertex normals at a, b, c (Stride doubles).
+        private const int Stride = 25;
         private double[] tris;
         private int hint; // last triangle found: queries tend to be close together
 
@@ -227,15 +228,25 @@ namespace Rhino.Geometry
 
         public Point3d ClosestPoint(Point3d testPoint)
         {
-            Nearest(testPoint, 0, out Point3d p);
+            Nearest(testPoint, 0, out Point3d p, out _);
             return p;
         }
 
-        /// <summary>Returns the face index (-1 if none within maximumDistance; 0 = no limit) and that face's normal.</summary>
+        /// <summary>Returns the face index (-1 if none within maximumDistance; 0 = no limit) and the mesh
+        /// normal there, interpolated from the vertex normals.</summary>
         public int ClosestPoint(Point3d testPoint, out Point3d pointOnMesh, out Vector3d normalAtPoint, double maximumDistance)
         {
-            int f = Nearest(testPoint, maximumDistance, out pointOnMesh);
-            normalAtPoint = f < 0 ? Vector3d.Zero : FaceCross(F[f]);
+            int f = Nearest(testPoint, maximumDistance, out pointOnMesh, out int o);
+            normalAtPoint = Vector3d.Zero;
+            if (f < 0) { return f; }
+            var T = tris;
+            Vector3d v0 = new Point3d(T[o + 3], T[o + 4], T[o + 5]) - new Point3d(T[o], T[o + 1], T[o + 2]);
+            Vector3d v1 = new Point3d(T[o + 6], T[o + 7], T[o + 8]) - new Point3d(T[o], T[o + 1], T[o + 2]);
+            Vector3d v2 = pointOnMesh - new Point3d(T[o], T[o + 1], T[o + 2]);
+            double d00 = v0 * v0, d01 = v0 * v1, d11 = v1 * v1, d20 = v2 * v0, d21 = v2 * v1, den = d00 * d11 - d01 * d01;
+            double wb = den > 0 ? (d11 * d20 - d01 * d21) / den : 0, wc = den > 0 ? (d00 * d21 - d01 * d20) / den : 0;
+            double[] w = { 1 - wb - wc, wb, wc };
+            for (int k = 0; k < 3; k++) { normalAtPoint += w[k] * new Vector3d(T[o + 16 + 3 * k], T[o + 17 + 3 * k], T[o + 18 + 3 * k]); }
             normalAtPoint.Unitize();
             return f;
         }
@@ -243,11 +254,11 @@ namespace Rhino.Geometry
         /// <summary>Generalized winding number (sum of signed solid angles); within tolerance of the surface counts as inside unless strictlyIn.</summary>
         public bool IsPointInside(Point3d point, double tolerance, bool strictlyIn)
         {
-            if (Nearest(point, 0, out Point3d c) < 0) { return false; }
+            if (Nearest(point, 0, out Point3d c, out _) < 0) { return false; }
             if (c.DistanceTo(point) <= tolerance) { return !strictlyIn; }
             double w = 0, px = point.X, py = point.Y, pz = point.Z;
             var T = tris ?? Build();
-            for (int o = 0; o < T.Length; o += 16)
+            for (int o = 0; o < T.Length; o += Stride)
             {
                 double ax = T[o] - px, ay = T[o + 1] - py, az = T[o + 2] - pz;
                 double bx = T[o + 3] - px, by = T[o + 4] - py, bz = T[o + 5] - pz;
@@ -263,6 +274,11 @@ namespace Rhino.Geometry
         private double[] Build()
         {
             var t = new List<double>();
+            var n = new Vector3d[V.Count];
+            foreach (var f in F)
+            {
+                for (int k = 0; k < f.Count; k++) { n[f[k]] += N.Count == V.Count ? new Vector3d(N[f[k]].X, N[f[k]].Y, N[f[k]].Z) : FaceCross(f); }
+            }
             for (int i = 0; i < F.Count; i++)
             {
                 var f = F[i];
@@ -272,19 +288,25 @@ namespace Rhino.Geometry
                     foreach (var q in p) { t.AddRange(new[] { q.X, q.Y, q.Z }); }
                     var bb = new BoundingBox(p);
                     t.AddRange(new[] { bb.Min.X, bb.Min.Y, bb.Min.Z, bb.Max.X, bb.Max.Y, bb.Max.Z, i });
+                    foreach (int k in new[] { f.A, f[h + 1], f[h + 2] })
+                    {
+                        n[k].Unitize();
+                        t.AddRange(new[] { n[k].X, n[k].Y, n[k].Z });
+                    }
                 }
             }
             return tris = t.ToArray();
         }
 
         // Brute force over the triangles (the last hit first), skipping those whose box is farther than the best so far.
-        private int Nearest(Point3d q, double maxDistance, out Point3d best)
+        private int Nearest(Point3d q, double maxDistance, out Point3d best, out int bi)
         {
             var T = tris ?? Build();
             double bd = maxDistance > 0 ? maxDistance * maxDistance : double.MaxValue, x = q.X, y = q.Y, z = q.Z;
-            int bi = -1, h = hint * 16;
+            int h = hint * Stride;
+            bi = -1;
             best = new Point3d();
-            for (int o = h < T.Length ? -16 : 0; o < T.Length; o += 16)
+            for (int o = h < T.Length ? -Stride : 0; o < T.Length; o += Stride)
             {
                 int i = o < 0 ? h : o;
                 double dx = x < T[i + 9] ? T[i + 9] - x : x > T[i + 12] ? x - T[i + 12] : 0;
@@ -300,7 +322,7 @@ namespace Rhino.Geometry
                 if (v * v < bd) { bd = v * v; bi = i; best = c; }
             }
             if (bi < 0) { return -1; }
-            hint = bi / 16;
+            hint = bi / Stride;
             return (int)T[bi + 15];
         }
 
