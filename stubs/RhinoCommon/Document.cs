@@ -92,8 +92,6 @@ namespace Rhino.Display
     public class DisplayMaterial
     {
         public DisplayMaterial() { }
-        public DisplayMaterial(Color diffuse) { Diffuse = diffuse; }
-        public Color Diffuse { get; set; }
     }
 }
 

@@ -74,12 +74,8 @@ namespace g3
         public int VertexCount { get { return nV; } }
         public int TriangleCount { get { return nT; } }
         public int EdgeCount { get { return nE; } }
-        public int MaxVertexID { get { return vPos.Count; } }
-        public int MaxTriangleID { get { return tV.Count; } }
         public int MaxEdgeID { get { return eV.Count; } }
-        public bool IsCompact { get { return nV == vPos.Count && nT == tV.Count; } }
         public bool HasVertexNormals { get { return vNrm != null; } }
-        public int ShapeTimestamp { get { return timestamp; } }
 
         public bool IsVertex(int vID) { return vID >= 0 && vID < vPos.Count && vEdges[vID] != null; }
         public bool IsTriangle(int tID) { return tID >= 0 && tID < tV.Count && tV[tID].a != InvalidID; }
@@ -120,7 +116,6 @@ namespace g3
             timestamp++;
         }
 
-        public Vector3f GetVertexNormal(int vID) { return vNrm == null ? new Vector3f(0f, 1f, 0f) : vNrm[vID]; }
 
         public void SetVertexNormal(int vID, Vector3f n)
         {
@@ -128,7 +123,6 @@ namespace g3
         }
 
         public Index3i GetTriangle(int tID) { return tV[tID]; }
-        public Index3i GetTriEdges(int tID) { return tE[tID]; }
         public Index2i GetEdgeV(int eID) { return eV[eID]; }
         public Index2i GetEdgeT(int eID) { return eT[eID]; }
 

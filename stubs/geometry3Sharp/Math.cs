@@ -227,7 +227,6 @@ namespace g3
 
     public static class MathUtil
     {
-        public const double Epsilon = 1e-10;
         public const double ZeroTolerance = 1e-08;
 
         public static double Clamp(double v, double lo, double hi) { return v < lo ? lo : (v > hi ? hi : v); }

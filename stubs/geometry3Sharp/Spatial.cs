@@ -328,26 +328,6 @@ namespace g3
             }
             return best;
         }
-
-        // Generalized winding number: sum of the signed solid angles of the triangles / 4pi.
-        public double WindingNumber(Vector3d p)
-        {
-            double sum = 0;
-            for (int i = 0; i < tv.Length; i += 9)
-            {
-                Vector3d a = TriGeometry.Vertex(tv, i) - p, b = TriGeometry.Vertex(tv, i + 3) - p, c = TriGeometry.Vertex(tv, i + 6) - p;
-                double la = a.Length, lb = b.Length, lc = c.Length;
-                double num = a.Dot(b.Cross(c));
-                double den = la * lb * lc + a.Dot(b) * lc + a.Dot(c) * lb + b.Dot(c) * la;
-                sum += 2 * Math.Atan2(num, den);
-            }
-            return sum / (4 * Math.PI);
-        }
-
-        public bool IsInside(Vector3d p)
-        {
-            return WindingNumber(p) > 0.5;
-        }
     }
 
     public interface IProjectionTarget

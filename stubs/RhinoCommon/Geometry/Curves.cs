@@ -67,15 +67,12 @@ namespace Rhino.Geometry
     public class PolylineCurve : Curve
     {
         public PolylineCurve(IEnumerable<Point3d> points) : base(points) { }
-        public int PointCount => Pts.Count;
-        public Point3d Point(int index) => Pts[index];
     }
 
     /// <summary>Degree 1 through the points, parameterized as PolylineCurve.</summary>
     public class NurbsCurve : Curve
     {
         internal NurbsCurve(IEnumerable<Point3d> points) : base(points) { }
-        public int Degree => 1;
     }
 
     public class Polyline : Rhino.Collections.Point3dList
@@ -142,7 +139,6 @@ namespace Rhino.Geometry
 
         public static Brep CreateFromBox(Box box) => new Brep(box);
 
-        public bool IsSolid => true;
 
         public override BoundingBox GetBoundingBox(bool accurate) => box.BoundingBox;
 

@@ -100,7 +100,6 @@ namespace Rhino.Geometry
         public Vector3d ZAxis { get; set; }
         public static Plane WorldXY => new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis);
         public static Plane WorldYZ => new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.ZAxis);
-        public static Plane WorldZX => new Plane(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
 
         public Point3d PointAt(double u, double v) => Origin + u * XAxis + v * YAxis;
         public Point3d PointAt(double u, double v, double w) => Origin + u * XAxis + v * YAxis + w * ZAxis;
@@ -138,8 +137,6 @@ namespace Rhino.Geometry
         public double Length => T1 - T0;
         public double Mid => 0.5 * (T0 + T1);
         public double NormalizedParameterAt(double t) => (t - T0) / (T1 - T0);
-        public double ParameterAt(double normalizedParameter) => T0 + normalizedParameter * (T1 - T0);
-        public bool IncludesParameter(double t) => Min <= t && t <= Max;
         internal double Clamp(double t) => Math.Max(Min, Math.Min(Max, t));
         internal Interval Scaled(double s) => new Interval(T0 * s, T1 * s);
     }
@@ -265,7 +262,6 @@ namespace Rhino.Geometry
             }
         }
 
-        public static Transform Identity => new Transform(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
 
         public static Transform Translation(Vector3d motion) =>
             new Transform(new double[] { 1, 0, 0, motion.X, 0, 1, 0, motion.Y, 0, 0, 1, motion.Z, 0, 0, 0, 1 });
