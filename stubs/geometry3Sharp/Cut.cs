@@ -198,53 +198,17 @@ namespace g3
         // Tests every triangle's centroid (in parallel), then removes the chosen side.
         void Remove(bool inside)
         {
-            double[] cut = Coords(CutMesh, CutMesh.TriangleIndices());
+            double[] cut = TriGeometry.Snapshot(CutMesh, CutMesh.TriangleIndices().ToList());
             AxisAlignedBox3d box = CutMesh.GetBounds();
             int[] ts = Target.TriangleIndices().ToArray();
             var drop = new bool[ts.Length];
             Parallel.For(0, ts.Length, i =>
             {
                 Vector3d c = Target.GetTriCentroid(ts[i]);
-                drop[i] = (box.Contains(c) && Winding(cut, c) > 0.5) == inside;
+                drop[i] = (box.Contains(c) && TriGeometry.Winding(cut, c) > 0.5) == inside;
             });
             for (int i = 0; i < ts.Length; i++)
                 if (drop[i]) Target.RemoveTriangle(ts[i]);
-        }
-
-        // Corner coordinates of the given triangles, nine numbers each.
-        internal static double[] Coords(DMesh3 mesh, IEnumerable<int> tris)
-        {
-            var r = new List<double>();
-            foreach (int t in tris)
-            {
-                Index3i tv = mesh.GetTriangle(t);
-                for (int j = 0; j < 3; j++)
-                {
-                    Vector3d v = mesh.GetVertex(tv[j]);
-                    r.Add(v.x);
-                    r.Add(v.y);
-                    r.Add(v.z);
-                }
-            }
-            return r.ToArray();
-        }
-
-        // Generalized winding number of triangles (from Coords) at p: sum of solid angles / 4 pi.
-        internal static double Winding(double[] tc, Vector3d p)
-        {
-            double sum = 0;
-            for (int i = 0; i < tc.Length; i += 9)
-            {
-                double ax = tc[i] - p.x, ay = tc[i + 1] - p.y, az = tc[i + 2] - p.z;
-                double bx = tc[i + 3] - p.x, by = tc[i + 4] - p.y, bz = tc[i + 5] - p.z;
-                double cx = tc[i + 6] - p.x, cy = tc[i + 7] - p.y, cz = tc[i + 8] - p.z;
-                double la = Math.Sqrt(ax * ax + ay * ay + az * az), lb = Math.Sqrt(bx * bx + by * by + bz * bz);
-                double lc = Math.Sqrt(cx * cx + cy * cy + cz * cz);
-                double det = ax * (by * cz - bz * cy) + ay * (bz * cx - bx * cz) + az * (bx * cy - by * cx);
-                double ab = ax * bx + ay * by + az * bz, ac = ax * cx + ay * cy + az * cz, bc = bx * cx + by * cy + bz * cz;
-                sum += 2 * Math.Atan2(det, la * lb * lc + ab * lc + ac * lb + bc * la);
-            }
-            return sum / (4 * Math.PI);
         }
     }
 }

@@ -65,9 +65,9 @@ namespace gs
                 }
                 parts.Add(part);
             }
-            var coords = parts.Select(p => MeshMeshCut2.Coords(mesh, p)).ToList();
+            var coords = parts.Select(p => TriGeometry.Snapshot(mesh, p)).ToList();
             var inner = parts.Where((p, i) => Enumerable.Range(0, parts.Count).Any(j => j != i
-                && MeshMeshCut2.Winding(coords[j], mesh.GetVertex(mesh.GetTriangle(p[0]).a)) > 0.5)).ToList();
+                && TriGeometry.Winding(coords[j], mesh.GetVertex(mesh.GetTriangle(p[0]).a)) > 0.5)).ToList();
             foreach (var part in inner)
                 foreach (int t in part) mesh.RemoveTriangle(t);
             return true;

@@ -35,6 +35,24 @@ namespace g3
             return t;
         }
 
+        // Generalized winding number of triangles (TriGeometry layout) at p: sum of solid angles / 4 pi.
+        public static double Winding(double[] tc, Vector3d p)
+        {
+            double sum = 0;
+            for (int i = 0; i < tc.Length; i += 9)
+            {
+                double ax = tc[i] - p.x, ay = tc[i + 1] - p.y, az = tc[i + 2] - p.z;
+                double bx = tc[i + 3] - p.x, by = tc[i + 4] - p.y, bz = tc[i + 5] - p.z;
+                double cx = tc[i + 6] - p.x, cy = tc[i + 7] - p.y, cz = tc[i + 8] - p.z;
+                double la = Math.Sqrt(ax * ax + ay * ay + az * az), lb = Math.Sqrt(bx * bx + by * by + bz * bz);
+                double lc = Math.Sqrt(cx * cx + cy * cy + cz * cz);
+                double det = ax * (by * cz - bz * cy) + ay * (bz * cx - bx * cz) + az * (bx * cy - by * cx);
+                double ab = ax * bx + ay * by + az * bz, ac = ax * cx + ay * cy + az * cz, bc = bx * cx + by * cy + bz * cz;
+                sum += 2 * Math.Atan2(det, la * lb * lc + ab * lc + ac * lb + bc * la);
+            }
+            return sum / (4 * Math.PI);
+        }
+
         public static Vector3d Vertex(double[] t, int o)
         {
             return new Vector3d(t[o], t[o + 1], t[o + 2]);
