@@ -300,17 +300,6 @@ namespace g3
             v0 = vPos[t.a]; v1 = vPos[t.b]; v2 = vPos[t.c];
         }
 
-        public MeshResult SplitEdge(int vA, int vB, out EdgeSplitInfo split)
-        {
-            int e = FindEdge(vA, vB);
-            if (e == InvalidID)
-            {
-                split = new EdgeSplitInfo();
-                return MeshResult.Failed_NotAnEdge;
-            }
-            return SplitEdge(e, out split);
-        }
-
         public MeshResult SplitEdge(int eab, out EdgeSplitInfo split, double split_t = 0.5)
         {
             split = new EdgeSplitInfo();
@@ -359,17 +348,6 @@ namespace g3
             nT++;
             ReplaceEdgeTri(enb, InvalidID, t2);
             return t2;
-        }
-
-        public MeshResult FlipEdge(int vA, int vB, out EdgeFlipInfo flip)
-        {
-            int e = FindEdge(vA, vB);
-            if (e == InvalidID)
-            {
-                flip = new EdgeFlipInfo();
-                return MeshResult.Failed_NotAnEdge;
-            }
-            return FlipEdge(e, out flip);
         }
 
         public MeshResult FlipEdge(int eab, out EdgeFlipInfo flip)
