@@ -59,8 +59,7 @@ namespace Jellyfish
         }
         
         /// <summary>
-        /// Without attributes, the document defaults are used. Each item's own bake still swaps in
-        /// the active document and fresh attributes.
+        /// Without attributes, the document defaults are used.
         /// </summary>
         public void BakeGeometry(Rhino.RhinoDoc doc, Rhino.DocObjects.ObjectAttributes att, List<Guid> obj_ids)
         {

@@ -39,8 +39,9 @@ namespace Jellyfish
             Mesh rm = new Mesh();
 
             // Compacting makes vertex IDs run 0..n-1 in order, so the triangle indices below line
-            // up with the Rhino vertex positions as they are added. This also changes the incoming
-            // mesh object.
+            // up with the Rhino vertex positions as they are added. A copy is compacted, so the
+            // incoming mesh object keeps its IDs.
+            mesh = new DMesh3(mesh);
             mesh.CompactInPlace(true);
             
             foreach (var v in mesh.Vertices())

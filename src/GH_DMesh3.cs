@@ -149,21 +149,16 @@ namespace Jellyfish
         }
 
         /// <summary>
-        /// The passed document and attributes are replaced: the mesh always bakes into the active
-        /// document on its current layer, with fresh attributes.
+        /// The mesh bakes into the passed document with the passed attributes.
         /// </summary>
         public bool BakeGeometry(Rhino.RhinoDoc doc, ObjectAttributes att, out Guid obj_guid)
         {
-            doc = Rhino.RhinoDoc.ActiveDoc;
-            att = new ObjectAttributes();
-            att.LayerIndex = doc.Layers.CurrentLayerIndex;
             Guid uid;
             uid = new Guid();
             var mesh = new GH_Mesh(Value.ToRhnoMesh());
-            mesh.BakeGeometry(doc, att, ref uid);
+            bool baked = mesh.BakeGeometry(doc, att, ref uid);
             obj_guid = uid;
-            // Returns true even if the inner bake fails, so callers may record an empty Guid.
-            return true;
+            return baked;
 
         }
     }

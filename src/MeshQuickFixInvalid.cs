@@ -41,6 +41,9 @@ namespace Jellyfish
             if (!DA.GetData(0, ref meshGH)) { return; }
             if (!DA.GetData(1, ref mergeVertices)) { return; }
 
+            // The fixes edit the mesh in place, so they run on a copy and the upstream mesh is
+            // left unchanged.
+            meshGH = (Mesh)meshGH.Duplicate();
             // Degenerate faces are removed first, so that merging vertices and orienting normals
             // never see zero-area faces.
             meshGH.Faces.CullDegenerateFaces();

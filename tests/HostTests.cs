@@ -32,7 +32,9 @@ s = ImplicitSphere Center=1,2,3 Radius=5
 b = GetFunctionBound Function=s
 a = GetAdjustedFunctionBound Function=s Resolution=20
 e = GetAdjustedFunctionBound Function=s Resolution=20 ExpandBox=2
-x = GetBoxDimensions Box=box(0,0,0,4,2,1)");
+x = GetBoxDimensions Box=box(0,0,0,4,2,1)
+f = ImplicitBox Box=box(0,0,0,10,5.3,5.3)
+c = GetAdjustedFunctionBound Function=f Resolution=20");
             var box = d.First<Box>("b").BoundingBox;
             Assert.Equal(new Point3d(-4, -3, -2), box.Min);
             Assert.Equal(new Point3d(6, 7, 8), box.Max);
@@ -42,6 +44,9 @@ x = GetBoxDimensions Box=box(0,0,0,4,2,1)");
             var grown = d.First<Box>("e").BoundingBox;
             Assert.Equal(new Point3d(-5, -4, -3), grown.Min);
             Assert.Equal(new Point3d(7, 8, 9), grown.Max);
+            // sides of 5.3 need 11 cells of 0.5 to be covered
+            Assert.Equal(new object[] { 20, 11, 11 }, new[] { "c.XCount", "c.YCount", "c.ZCount" }.Select(o => d.Values(o)[0]));
+            Assert.InRange(d.First<Box>("c").BoundingBox.Max.Y, 5.3, 5.51);
             Assert.Equal(new object[] { 4.0, 2.0, 1.0, new Point3d(2, 1, 0.5) }, d.Values("x.XDimension").Concat(d.Values("x.YDimension")).Concat(d.Values("x.ZDimension")).Concat(d.Values("x.Center")));
         }
 

@@ -149,24 +149,18 @@ t = G3MeshStats Mesh=" + Tetra);
         }
 
         [Fact]
-        public void BakeAddsOneObjectPerItemOnTheCurrentLayer()
+        public void BakeAddsOneObjectPerItemToTheGivenDocumentWithTheGivenAttributes()
         {
             var param = (IGH_BakeAwareObject)TwoSpheres();
-            var doc = RhinoDoc.ActiveDoc;
-            int layer = doc.Layers.CurrentLayerIndex, count = doc.Objects.Count;
+            var doc = new RhinoDoc();
+            int active = RhinoDoc.ActiveDoc.Objects.Count;
+            doc.Layers.CurrentLayerIndex = 3;
             var ids = new List<Guid>();
-            try
-            {
-                doc.Layers.CurrentLayerIndex = 3;
-                param.BakeGeometry(doc, new ObjectAttributes { LayerIndex = 1 }, ids);
-            }
-            finally
-            {
-                doc.Layers.CurrentLayerIndex = layer;
-            }
-            Assert.Equal(count + 2, doc.Objects.Count);
+            param.BakeGeometry(doc, new ObjectAttributes { LayerIndex = 1 }, ids);
+            Assert.Equal(2, doc.Objects.Count);
+            Assert.Equal(active, RhinoDoc.ActiveDoc.Objects.Count);
             Assert.Equal(2, ids.Distinct().Count());
-            Assert.All(ids, id => Assert.Equal(3, doc.Objects.FindId(id).Attributes.LayerIndex));
+            Assert.All(ids, id => Assert.Equal(1, doc.Objects.FindId(id).Attributes.LayerIndex));
             Assert.Equal(new[] { 1.0, 2.0 }, ids.Select(id => Math.Round(doc.Objects.FindId(id).Geometry.GetBoundingBox(true).Max.X)));
         }
     }

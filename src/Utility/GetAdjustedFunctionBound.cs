@@ -49,15 +49,16 @@ namespace Jellyfish.Utility
             // Cells are cubes sized from the longest side. For example, bounds of 10 x 5 x 5 at
             // resolution 20 give a cell size of 0.5. A resolution of 0 divides by zero.
             double cellSize = rawBounds.MaxDim / resolution;
-            // Shrinking the max by one cell and then adding 1 after truncation rounds each axis
-            // count to cover the raw extent. With the numbers above, (9.5 / 0.5) + 1 gives 20
-            // cells in X and (4.5 / 0.5) + 1 gives 10 in Y and Z.
+            // Shrinking the max by one cell, rounding up and adding 1 gives each axis the fewest
+            // cells that cover the raw extent; the small tolerance keeps rounding noise from adding
+            // a cell. With the numbers above, (9.5 / 0.5) + 1 gives 20 cells in X and
+            // (4.5 / 0.5) + 1 gives 10 in Y and Z.
             AxisAlignedBox3d box = new AxisAlignedBox3d(rawBounds.Min, 
                 new g3.Vector3d(rawBounds.Max.x - cellSize, rawBounds.Max.y - cellSize, rawBounds.Max.z - cellSize));
             
-            int xAll = (int)(box.Width / cellSize) + 1;
-            int yAll = (int)(box.Height / cellSize) + 1;
-            int zAll = (int)(box.Depth / cellSize) + 1;
+            int xAll = (int)Math.Ceiling(box.Width / cellSize - 1e-9) + 1;
+            int yAll = (int)Math.Ceiling(box.Height / cellSize - 1e-9) + 1;
+            int zAll = (int)Math.Ceiling(box.Depth / cellSize - 1e-9) + 1;
 
             // The max corner lies at Min plus count times cellSize, so each side is an exact
             // multiple of the cell.

@@ -38,7 +38,9 @@ namespace Jellyfish.Utility
             // translation.
             Plane p = new Plane(pt,Plane.WorldXY.XAxis,Plane.WorldXY.YAxis);
             Transform transform = Transform.PlaneToPlane(p, Plane.WorldXY);
-            // Transform changes the geometry in place, and that same object is the output.
+            // Transform changes the geometry in place, so a copy is moved and output, and the
+            // incoming object is left as it is.
+            g = g.Duplicate();
             g.Transform(transform);
             DA.SetData(0, g);
         }

@@ -67,12 +67,14 @@ namespace Rhino.Geometry
     public class PolylineCurve : Curve
     {
         public PolylineCurve(IEnumerable<Point3d> points) : base(points) { }
+        public override GeometryBase Duplicate() => new PolylineCurve(Pts);
     }
 
     /// <summary>Degree 1 through the points, parameterized as PolylineCurve.</summary>
     public class NurbsCurve : Curve
     {
         internal NurbsCurve(IEnumerable<Point3d> points) : base(points) { }
+        public override GeometryBase Duplicate() => new NurbsCurve(Pts);
     }
 
     public class Polyline : Rhino.Collections.Point3dList

@@ -10,6 +10,8 @@ namespace Rhino.Geometry
     {
         public virtual BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;
         public virtual bool Transform(Transform xform) => false;
+        /// <summary>A field-by-field copy; kinds that hold lists override it.</summary>
+        public virtual GeometryBase Duplicate() => (GeometryBase)MemberwiseClone();
     }
 
     public struct MeshFace
@@ -57,6 +59,8 @@ namespace Rhino.Geometry
 
         // Twice the area times the unit normal (exact for triangles and planar quads).
         internal Vector3d FaceCross(MeshFace f) => Vector3d.CrossProduct(P(f.C) - P(f.A), P(f.D) - P(f.B));
+
+        public override GeometryBase Duplicate() => Copy();
 
         internal Mesh Copy()
         {
