@@ -59,7 +59,7 @@ namespace Jellyfish
         /// </summary>
         public override string ToString()
         {
-            return "DMesh3 Mesh " + Value.ToRhnoMesh().ToString();
+            return "DMesh3 Mesh " + Value.ToRhinoMesh().ToString();
         }
 
         public override object ScriptVariable()
@@ -111,14 +111,14 @@ namespace Jellyfish
             }
             if (typeof(Q).IsAssignableFrom(typeof(Mesh)))
             {
-                object tar = this.Value.ToRhnoMesh();
+                object tar = this.Value.ToRhinoMesh();
                 target = (Q)tar;
                 return true;
             }
 
             if (typeof(Q).IsAssignableFrom(typeof(GH_Mesh)))
             {
-                object tar = new GH_Mesh(this.Value.ToRhnoMesh());
+                object tar = new GH_Mesh(this.Value.ToRhinoMesh());
                 target = (Q)tar;
                 return true;
             }
@@ -132,19 +132,19 @@ namespace Jellyfish
         /// </summary>
         public BoundingBox ClippingBox
         {
-            get { return this.Value.ToRhnoMesh().GetBoundingBox(true); }
+            get { return this.Value.ToRhinoMesh().GetBoundingBox(true); }
         }
 
         public void DrawViewportMeshes(GH_PreviewMeshArgs args)
         {
-            args.Pipeline.DrawMeshShaded(this.Value.ToRhnoMesh(), args.Material);
+            args.Pipeline.DrawMeshShaded(this.Value.ToRhinoMesh(), args.Material);
         }
 
         public void DrawViewportWires(GH_PreviewWireArgs args)
         {
             if (Grasshopper.CentralSettings.PreviewMeshEdges)
             {
-                args.Pipeline.DrawMeshWires(this.Value.ToRhnoMesh(), args.Color);
+                args.Pipeline.DrawMeshWires(this.Value.ToRhinoMesh(), args.Color);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Jellyfish
         {
             Guid uid;
             uid = new Guid();
-            var mesh = new GH_Mesh(Value.ToRhnoMesh());
+            var mesh = new GH_Mesh(Value.ToRhinoMesh());
             bool baked = mesh.BakeGeometry(doc, att, ref uid);
             obj_guid = uid;
             return baked;

@@ -17,7 +17,7 @@ namespace G3ExtensionMethods
         /// Vertices are copied in enumeration order and face indices are taken from the g3 vertex
         /// ids. They match Rhino vertex indices only when the DMesh3 has no gaps in its ids.
         /// </summary>
-        public static Mesh ToRhnoMesh(this DMesh3 dMesh)
+        public static Mesh ToRhinoMesh(this DMesh3 dMesh)
         {
             Mesh mesh = new Mesh();
             foreach (var v in dMesh.Vertices())
@@ -44,7 +44,7 @@ namespace G3ExtensionMethods
             int[] triangleData = mesh.Faces.ToIntArray(true);
             float[] normalData = mesh.Normals.ToFloatArray();
             DMesh3 dmesh = DMesh3Builder.Build(verticesData, triangleData, normalData);
-            // Compacting removes gaps in the vertex and triangle ids. ToRhnoMesh relies on this,
+            // Compacting removes gaps in the vertex and triangle ids. ToRhinoMesh relies on this,
             // because it uses those ids directly as Rhino indices.
             dmesh.CompactInPlace(true);
             return dmesh;
