@@ -46,11 +46,11 @@ namespace Jellyfish
 
             // The function holds the curve reference as read from the input. The radius is passed
             // on without any check, so zero or negative values reach it unchanged.
-            ImplicitCurve3d _Funvtion = new ImplicitCurve3d();
-            _Funvtion.Curve = _curve;
-            _Funvtion.Radius = _radius;
+            ImplicitCurve3d _function = new ImplicitCurve3d();
+            _function.Curve = _curve;
+            _function.Radius = _radius;
 
-            DA.SetData(0, _Funvtion);
+            DA.SetData(0, _function);
 
         }
 

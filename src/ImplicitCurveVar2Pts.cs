@@ -49,12 +49,12 @@ namespace Jellyfish
             if (!DA.GetData(2, ref _radius1)) return;
 
             // The values are assigned as given, with no check for order, sign or zero.
-            ImplicitCurve3dVar2Pts _Funvtion = new ImplicitCurve3dVar2Pts();
-            _Funvtion.Curve = _curve;
-            _Funvtion.Radius0 = _radius0;
-            _Funvtion.Radius1 = _radius1;
+            ImplicitCurve3dVar2Pts _function = new ImplicitCurve3dVar2Pts();
+            _function.Curve = _curve;
+            _function.Radius0 = _radius0;
+            _function.Radius1 = _radius1;
 
-            DA.SetData(0, _Funvtion);
+            DA.SetData(0, _function);
 
         }
 

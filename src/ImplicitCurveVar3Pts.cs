@@ -59,15 +59,15 @@ namespace Jellyfish
             if (!DA.GetData(3, ref _radius2)) return;
             if (!DA.GetData(4, ref _location)) return;
 
-            ImplicitCurve3dVar3Pts _Funvtion = new ImplicitCurve3dVar3Pts();
-            _Funvtion.Curve = _curve;
-            _Funvtion.Radius0 = _radius0;
-            _Funvtion.Radius1 = _radius1;
-            _Funvtion.Radius2 = _radius2;
+            ImplicitCurve3dVar3Pts _function = new ImplicitCurve3dVar3Pts();
+            _function.Curve = _curve;
+            _function.Radius0 = _radius0;
+            _function.Radius1 = _radius1;
+            _function.Radius2 = _radius2;
             // Location is passed through as given, with no clamping.
-            _Funvtion.Location = _location;
+            _function.Location = _location;
 
-            DA.SetData(0, _Funvtion);
+            DA.SetData(0, _function);
 
         }
 

@@ -53,11 +53,11 @@ namespace Jellyfish
             
             else 
             {
-                ImplicitMesh3d _Funvtion = new ImplicitMesh3d();
-                _Funvtion.Geo = _mesh;
-                _Funvtion.Radius = _radius;
+                ImplicitMesh3d _function = new ImplicitMesh3d();
+                _function.Geo = _mesh;
+                _function.Radius = _radius;
 
-                DA.SetData(0, _Funvtion);
+                DA.SetData(0, _function);
 
             }
 

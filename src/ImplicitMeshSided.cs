@@ -54,12 +54,12 @@ namespace Jellyfish
             }
             else
             {
-                ImplicitMeshSolid3d _Funvtion = new ImplicitMeshSolid3d();
-                _Funvtion.Geo = _mesh;
-                _Funvtion.Offset = offset;
+                ImplicitMeshSolid3d _function = new ImplicitMeshSolid3d();
+                _function.Geo = _mesh;
+                _function.Offset = offset;
                 // The mode value is passed through without a range check.
-                _Funvtion.Mode = mode;
-                DA.SetData(0, _Funvtion);
+                _function.Mode = mode;
+                DA.SetData(0, _function);
 
             }
 
