@@ -46,13 +46,12 @@ namespace Jellyfish
             if (!DA.GetData(1, ref _functionB)) return;
             
 
-            // The variable is named intersection but holds a difference; the references to A and B
-            // are shared, not copied.
-            g3.ImplicitDifference3d intersection = new g3.ImplicitDifference3d();
-            intersection.A = _functionA;
-            intersection.B = _functionB;
+            // The references to A and B are shared, not copied.
+            g3.ImplicitDifference3d difference = new g3.ImplicitDifference3d();
+            difference.A = _functionA;
+            difference.B = _functionB;
 
-            DA.SetData(0, intersection);
+            DA.SetData(0, difference);
 
         }
 
