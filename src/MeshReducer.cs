@@ -58,14 +58,14 @@ namespace Jellyfish
             // so the else path never runs.
             if (mesh.CheckValidity(false, FailMode.Throw))
             {
-                Reducer ms3 = new Reducer(mesh);
+                Reducer reducer = new Reducer(mesh);
 
                 if (fix)
                 {
                     // Constraints must be attached before boundary edges are fixed, because
-                    // FixAllBoundaryEdges writes into ms3.Constraints.
-                    ms3.SetExternalConstraints(new MeshConstraints());
-                    MeshConstraintUtil.FixAllBoundaryEdges(ms3.Constraints, mesh);
+                    // FixAllBoundaryEdges writes into reducer.Constraints.
+                    reducer.SetExternalConstraints(new MeshConstraints());
+                    MeshConstraintUtil.FixAllBoundaryEdges(reducer.Constraints, mesh);
                 }
                 if (proj)
                 {
@@ -76,14 +76,14 @@ namespace Jellyfish
                     DMeshAABBTree3 baseTree = new DMeshAABBTree3(baseMesh);
                     baseTree.Build();
                     MeshProjectionTarget target = new MeshProjectionTarget(baseTree.Mesh, baseTree);
-                    ms3.SetProjectionTarget(target);
+                    reducer.SetProjectionTarget(target);
                     if (inline)
                     {
-                        ms3.ProjectionMode = Reducer.TargetProjectionMode.Inline;
+                        reducer.ProjectionMode = Reducer.TargetProjectionMode.Inline;
                     }
                 }
                                 
-                ms3.ReduceToTriangleCount(count);
+                reducer.ReduceToTriangleCount(count);
                 // Collapses leave gaps in the vertex and triangle indices; compacting renumbers
                 // them densely before output.
                 mesh.CompactInPlace(true);

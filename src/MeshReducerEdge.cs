@@ -55,14 +55,14 @@ namespace Jellyfish
 
             if (mesh.CheckValidity(false, FailMode.Throw))
             {
-                Reducer ms3 = new Reducer(mesh);
+                Reducer reducer = new Reducer(mesh);
 
                 if (fix)
                 {
                     // Constraints are created first because FixAllBoundaryEdges fills
-                    // ms3.Constraints.
-                    ms3.SetExternalConstraints(new MeshConstraints());
-                    MeshConstraintUtil.FixAllBoundaryEdges(ms3.Constraints, mesh);
+                    // reducer.Constraints.
+                    reducer.SetExternalConstraints(new MeshConstraints());
+                    MeshConstraintUtil.FixAllBoundaryEdges(reducer.Constraints, mesh);
                 }
                 if (proj)
                 {
@@ -72,14 +72,14 @@ namespace Jellyfish
                     DMeshAABBTree3 baseTree = new DMeshAABBTree3(baseMesh);
                     baseTree.Build();
                     MeshProjectionTarget target = new MeshProjectionTarget(baseTree.Mesh, baseTree);
-                    ms3.SetProjectionTarget(target);
+                    reducer.SetProjectionTarget(target);
                     if (inline)
                     {
-                        ms3.ProjectionMode = Reducer.TargetProjectionMode.Inline;
+                        reducer.ProjectionMode = Reducer.TargetProjectionMode.Inline;
                     }
                 }
 
-                ms3.ReduceToEdgeLength(length);
+                reducer.ReduceToEdgeLength(length);
                 // Dense renumbering after collapses; without it the output carries unused index
                 // slots.
                 mesh.CompactInPlace(true);

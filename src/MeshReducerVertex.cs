@@ -55,14 +55,14 @@ namespace Jellyfish
             // from bad topology.
             if (mesh.CheckValidity(false, FailMode.Throw))
             {
-                Reducer ms3 = new Reducer(mesh);
+                Reducer reducer = new Reducer(mesh);
 
                 if (fix)
                 {
                     // The constraint set has to exist before boundary edges can be marked as fixed
                     // in it.
-                    ms3.SetExternalConstraints(new MeshConstraints());
-                    MeshConstraintUtil.FixAllBoundaryEdges(ms3.Constraints, mesh);
+                    reducer.SetExternalConstraints(new MeshConstraints());
+                    MeshConstraintUtil.FixAllBoundaryEdges(reducer.Constraints, mesh);
                 }
                 if (proj)
                 {
@@ -72,14 +72,14 @@ namespace Jellyfish
                     DMeshAABBTree3 baseTree = new DMeshAABBTree3(baseMesh);
                     baseTree.Build();
                     MeshProjectionTarget target = new MeshProjectionTarget(baseTree.Mesh, baseTree);
-                    ms3.SetProjectionTarget(target);
+                    reducer.SetProjectionTarget(target);
                     if (inline)
                     {
-                        ms3.ProjectionMode = Reducer.TargetProjectionMode.Inline;
+                        reducer.ProjectionMode = Reducer.TargetProjectionMode.Inline;
                     }
                 }
 
-                ms3.ReduceToVertexCount(count);
+                reducer.ReduceToVertexCount(count);
                 // Removes the holes that collapses leave in the index ranges before the mesh is
                 // passed on.
                 mesh.CompactInPlace(true);

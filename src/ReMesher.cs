@@ -63,24 +63,24 @@ namespace Jellyfish
 
             if (mesh.CheckValidity(false, FailMode.Throw))
             {
-                Remesher ms3 = new Remesher(mesh);
+                Remesher remesher = new Remesher(mesh);
 
                 // Rejects edge flips and collapses that would invert a triangle's normal.
-                ms3.PreventNormalFlips = true;
-                ms3.SetTargetEdgeLength(length);
-                ms3.SmoothSpeedT = speed;
+                remesher.PreventNormalFlips = true;
+                remesher.SetTargetEdgeLength(length);
+                remesher.SmoothSpeedT = speed;
                 if (fix)
                 {
-                    MeshConstraintUtil.FixAllBoundaryEdges(ms3);
+                    MeshConstraintUtil.FixAllBoundaryEdges(remesher);
                 }
                 if (proj)
                 {
                     // Auto builds its spatial tree on a copy of the working mesh, so vertices are
                     // projected back onto the input surface while the mesh changes.
-                    ms3.SetProjectionTarget(MeshProjectionTarget.Auto(mesh));
+                    remesher.SetProjectionTarget(MeshProjectionTarget.Auto(mesh));
                     if (inline)
                     {
-                        ms3.ProjectionMode = Remesher.TargetProjectionMode.Inline;
+                        remesher.ProjectionMode = Remesher.TargetProjectionMode.Inline;
                     }
                 }
                                 
@@ -88,7 +88,7 @@ namespace Jellyfish
                 // Zero or a negative count skips all passes and returns the compacted copy.
                 for (int i = 0; i < iterate; i++)
                 {
-                    ms3.BasicRemeshPass();
+                    remesher.BasicRemeshPass();
                 }
                 mesh.CompactInPlace(true);
                 DA.SetData(0, mesh);
