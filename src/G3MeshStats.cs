@@ -35,18 +35,15 @@ namespace Jellyfish
         {
             g3.DMesh3 _mesh = null;
             if (!DA.GetData(0, ref _mesh)) return;
-            int _TriangleCount = 0;
-            int _EdgeCount = 0;
-            int _verticies = 0;
 
             // For a single triangle, face count is 1, edge count 3 and vertex count 3.
-            _TriangleCount = _mesh.TriangleCount;
-            _EdgeCount = _mesh.EdgeCount;
-            _verticies = _mesh.VertexCount;
+            int _TriangleCount = _mesh.TriangleCount;
+            int _EdgeCount = _mesh.EdgeCount;
+            int _VertexCount = _mesh.VertexCount;
 
             DA.SetData(0, _TriangleCount);
             DA.SetData(1, _EdgeCount);
-            DA.SetData(2, _verticies);
+            DA.SetData(2, _VertexCount);
         }
 
         protected override System.Drawing.Bitmap Icon

@@ -153,8 +153,7 @@ namespace Jellyfish
         /// </summary>
         public bool BakeGeometry(Rhino.RhinoDoc doc, ObjectAttributes att, out Guid obj_guid)
         {
-            Guid uid;
-            uid = new Guid();
+            Guid uid = new Guid();
             var mesh = new GH_Mesh(Value.ToRhinoMesh());
             bool baked = mesh.BakeGeometry(doc, att, ref uid);
             obj_guid = uid;

@@ -29,7 +29,7 @@ namespace Jellyfish
         }
         public GH_ImplicitFunction3d(BoundedImplicitFunction3d native)
         {
-            this.Value = (ImplicitFunction3d)native;
+            this.Value = native;
         }
         /// <summary>
         /// Returns this same instance rather than a copy, so duplicates share the wrapper and its

@@ -47,7 +47,7 @@ namespace Jellyfish
                 double otherV = Children[i].Value(ref pt);
                 // Where either value is very large (sum of squares above 1e12), the blend formula
                 // is skipped and plain minimum (union) is used, keeping far-field values finite.
-                if (myV * myV + otherV * otherV > 1 * 1000000000000.0) { myV = Math.Min(myV, otherV); continue; }
+                if (myV * myV + otherV * otherV > 1e12) { myV = Math.Min(myV, otherV); continue; }
                 double myF = myV / weightA;
                 double otherF = otherV / weightB;
                 // The blend offset fades with distance from both surfaces, so it only thickens the

@@ -37,17 +37,13 @@ namespace Jellyfish
             Mesh m = null;
             if (!DA.GetData(0, ref m)) return;
 
-            int faceCount = 0;
-            int edgeCount = 0;
-            int vertexCount = 0;
-
-            faceCount = m.Faces.Count;
+            int faceCount = m.Faces.Count;
             // TopologyEdges counts each shared edge once, unlike the per-face edge total, which is
             // three or four per face.
-            edgeCount = m.TopologyEdges.Count;
+            int edgeCount = m.TopologyEdges.Count;
             // Vertices may include unwelded duplicates, so this can exceed the topological vertex
             // count.
-            vertexCount = m.Vertices.Count;
+            int vertexCount = m.Vertices.Count;
                 
             DA.SetData(0, faceCount);
             DA.SetData(1, edgeCount);

@@ -31,8 +31,7 @@ namespace Jellyfish.Utility
         }
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            Box box; 
-            box = new Box();
+            Box box = new Box();
             if (!DA.GetData(0, ref box)) return;
 
             // The intervals are in the box plane's local frame, so for a rotated box these are its
@@ -41,7 +40,7 @@ namespace Jellyfish.Utility
             double yDimension = box.Y.Max - box.Y.Min;
             double zDimension = box.Z.Max - box.Z.Min;
 
-            Point3d center = (box.Center);
+            Point3d center = box.Center;
             
             DA.SetData(0, xDimension);
             DA.SetData(1, yDimension);
