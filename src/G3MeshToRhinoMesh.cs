@@ -35,7 +35,6 @@ namespace Jellyfish
             DMesh3 mesh = new DMesh3(true);
             if (!DA.GetData(0, ref mesh)) return;
 
-            DMesh3 m = new DMesh3(true);
             Mesh rm = new Mesh();
 
             // Compacting makes vertex IDs run 0..n-1 in order, so the triangle indices below line

@@ -63,17 +63,17 @@ namespace Jellyfish
             double v = 0;
             double dist = 0;
             Surface.ClosestPoint(rPt, out u, out v);
-            Point3d crv = Surface.PointAt(u, v);
+            Point3d closestPt = Surface.PointAt(u, v);
             var normal = Surface.NormalAt(u, v);
-            Rhino.Geometry.Vector3d vec = rPt - crv;
+            Rhino.Geometry.Vector3d vec = rPt - closestPt;
             double dot = Rhino.Geometry.Vector3d.Multiply(vec, normal);
             if (dot >= 0)
             {
-                dist = crv.DistanceTo(rPt);
+                dist = closestPt.DistanceTo(rPt);
             }
             else
             {
-                dist = -crv.DistanceTo(rPt);
+                dist = -closestPt.DistanceTo(rPt);
             }
             return dist - Radius;
             

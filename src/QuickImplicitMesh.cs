@@ -37,9 +37,9 @@ namespace Jellyfish
 
             // Cell edge length is the largest bounding-box side split into cellSize steps, e.g. a
             // 10-unit side with the default 128 gives about 0.078.
-            double iso = mesh.CachedBounds.MaxDim / cellSize;
+            double cubeSize = mesh.CachedBounds.MaxDim / cellSize;
 
-            var implicitObj = new MeshSignedDistanceGrid(mesh, iso);
+            var implicitObj = new MeshSignedDistanceGrid(mesh, cubeSize);
             implicitObj.Compute();
 
             // Trilinear interpolation lets marching cubes read distances between the sampled grid
@@ -51,13 +51,13 @@ namespace Jellyfish
             mcubes.Bounds = mesh.CachedBounds;
             // CubeSize must be set before the bounds are widened, since the margin is counted in
             // cells.
-            mcubes.CubeSize = iso;
+            mcubes.CubeSize = cubeSize;
             mcubes.Bounds.Expand(3.0 * mcubes.CubeSize);
             mcubes.Generate();
 
             DA.SetData(0, new GH_DMesh3(mcubes.Mesh));
             // Outputs the derived cell length, not the integer resolution input.
-            DA.SetData(1, iso);
+            DA.SetData(1, cubeSize);
         }
 
         protected override System.Drawing.Bitmap Icon

@@ -104,11 +104,11 @@ namespace G3ExtensionMethods
             var vectorZ = new Vector3f(rhinoBox.Plane.ZAxis.X, rhinoBox.Plane.ZAxis.Y, rhinoBox.Plane.ZAxis.Z);
             var center = new Vector3f(rhinoBox.Center.X, rhinoBox.Center.Y, rhinoBox.Center.Z);
 
-            var box = new Frame3f(center, vectorX, vectorY, vectorZ);
+            var frame = new Frame3f(center, vectorX, vectorY, vectorZ);
 
             // Extents are half the length of each interval. For example, an X interval of [-2, 4]
             // gives an extent of 3 about the centre.
-            var g3Box = new Box3d(box, new Vector3d((rhinoBox.X.Max - rhinoBox.X.Min) * 0.5, ((rhinoBox.Y.Max - rhinoBox.Y.Min) * 0.5), ((rhinoBox.Z.Max - rhinoBox.Z.Min) * 0.5)));
+            var g3Box = new Box3d(frame, new Vector3d((rhinoBox.X.Max - rhinoBox.X.Min) * 0.5, ((rhinoBox.Y.Max - rhinoBox.Y.Min) * 0.5), ((rhinoBox.Z.Max - rhinoBox.Z.Min) * 0.5)));
             return g3Box;
         }
 
